@@ -2,6 +2,7 @@ namespace HeadSets
 {
     using System;
     using System.Collections.Generic;
+    using System.ComponentModel;
     using System.Globalization;
     using System.IO;
     using System.Linq;
@@ -192,6 +193,35 @@ namespace HeadSets
         }
 
         /// <summary>
+        /// Looks up a key like GetStr and converts its value to T with the invariant culture. An
+        /// empty value, or one that does not convert, is replaced by the default and stored, so
+        /// the next Write persists it. A value that does not convert is traced.
+        /// </summary>
+        private static T GetVal<T>(string key, T defaultValue, string description, string moduleName) where T : struct
+        {
+            LineInfo info = FindOrDefault(key);
+            TypeConverter converter = TypeDescriptor.GetConverter(typeof(T));
+
+            info.Description = description;
+
+            if (!string.IsNullOrEmpty(info.Value))
+            {
+                try
+                {
+                    return (T)converter.ConvertFromInvariantString(info.Value);
+                }
+                catch (Exception ex)
+                {
+                    Logging.WriteTrace(moduleName, "GetVal: " + key + ": " + ex.Message);
+                }
+            }
+
+            info.Value = converter.ConvertToInvariantString(defaultValue);
+
+            return defaultValue;
+        }
+
+        /// <summary>
         /// Puts the default count and default values back into the lines so that Write saves them.
         /// Numbered keys beyond the default count are left in place.
         /// </summary>
@@ -202,8 +232,7 @@ namespace HeadSets
 
             LineInfo info = FindOrDefault(paramInfo.CountKey);
 
-            // This writes paramInfo.CountValue, which is not the count variable set just above.
-            info.Value = paramInfo.CountValue.ToString(CultureInfo.InvariantCulture);
+            info.Value = count.ToString(CultureInfo.InvariantCulture);
             info.Description = paramInfo.CountDescription;
 
             foreach (var pair in paramInfo.DefaultEnumValues)

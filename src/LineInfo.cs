@@ -66,7 +66,12 @@ namespace HeadSets
             }
             else
             {
-                line = this.Key + this.KeySep + this.Value + this.ValueSep + this.Description;
+                // A line read without a description gets a separator before a description added
+                // later, as a new entry does.
+                string valueSep = string.IsNullOrEmpty(this.ValueSep) && !string.IsNullOrEmpty(this.Description)
+                    ? DefaultSep
+                    : this.ValueSep;
+                line = this.Key + this.KeySep + this.Value + valueSep + this.Description;
             }
 
             return line;

@@ -28,7 +28,7 @@ namespace HeadSets
         public override bool Equals(object obj)
         {
             // Equality is value equality of the boxed struct, field by field.
-            return object.Equals(this, obj);
+            return base.Equals(obj);
         }
 
         public static bool operator ==(ValParamInfo<T> left, ValParamInfo<T> right)
