@@ -14,7 +14,7 @@ namespace HeadSets
         /// port".
         /// </summary>
         private static readonly Regex lineRegex =
-            new Regex(@"^(?<Key>\S+)(?<KeySep>\s+)(?<Value>\S+)(?<ValueSep>\s*)(?<Description>.*)$");
+            new Regex(LinePattern);
 
         private const string LinePattern = @"^(?<Key>\S+)(?<KeySep>\s+)(?<Value>\S+)(?<ValueSep>\s*)(?<Description>.*)$";
 
